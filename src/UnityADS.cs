@@ -1,0 +1,69 @@
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.UI;
+public class UnityADS : MonoBehaviour , IUnityAdsListener{
+    string gameId = "YOUR_GAME_ID";
+
+    public string myPlacementId = "rewardedVideo";
+
+    Button myButton;
+
+    void Start()
+    {
+        myButton = GameObject.Find("TechnologyPanel").transform.Find ("ADSBtn").GetComponent<Button>();
+        // Once per day: the button is enabled only when an ad is ready and today's day-of-year is
+        // greater than the stored Day.
+        myButton.interactable = Advertisement.IsReady(myPlacementId) && System.DateTime.Now.DayOfYear > Database.instance.Day;
+        print("现在时间" + System.DateTime.Now.DayOfYear);
+        print("上次时间" + Database.instance.Day);
+        print(System.DateTime.Now.DayOfYear > Database.instance.Day);
+        print(Advertisement.IsReady(myPlacementId) && System.DateTime.Now.DayOfYear > Database.instance.Day);
+
+        if (myButton)
+            myButton.onClick.AddListener(ShowRewardedVideo);
+
+        Advertisement.AddListener(this);
+        // The second argument turns on test mode.
+        Advertisement.Initialize(gameId , true);
+    }
+
+    void ShowRewardedVideo()
+    {
+        Advertisement.Show(myPlacementId);
+    }
+    
+
+    public void OnUnityAdsReady(string placementId)
+    {
+        // Readiness of any other placement turns the button off.
+        if (placementId == myPlacementId && System.DateTime.Now.DayOfYear > Database.instance.Day)
+            myButton.interactable = true;
+        else
+            myButton.interactable = false;
+    }
+
+    public void OnUnityAdsDidFinish(string placementId, ShowResult showResult)
+    {
+        // Only a finished view records today and doubles the coins, for example 150 to 300.
+        // Skipped or failed views change neither.
+        if (showResult == ShowResult.Finished)
+        {
+            Database.instance.Day = System.DateTime.Now.DayOfYear;
+            Database.instance.Money *= 2;
+            Debug.Log("金币*2");
+            myButton.interactable = false;
+        }
+        else if (showResult == ShowResult.Failed)
+        {
+            Debug.LogWarning("The ad did not finish due to an error.");
+        }
+    }
+
+    public void OnUnityAdsDidError(string message)
+    {
+    }
+
+    public void OnUnityAdsDidStart(string placementId)
+    {
+    }
+}
