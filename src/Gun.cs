@@ -178,7 +178,6 @@ public class Gun : MonoBehaviour
                 }
             }
 
-            else
             {
                 readyToConnectShip = null;
                 if (connectChain != null)

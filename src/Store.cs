@@ -37,7 +37,15 @@ public class Store : MonoBehaviour {
     }
 
     public void Refresh () {
+        for (int i = 0; i < Goods.Count; i++) {
+            foreach (Transform child in Goods[i].transform) {
+                GameObjectsPool.Recycle (child);
+            }
+            GameObjectsPool.Recycle (Goods[i].gameObject);
+        }
+        Goods.Clear ();
         for (int i = 0; i < storeVolume; i++) {
+            Goods.Add (GameObjectsPool.GetGo ("Gun", transform.position, transform).GetComponent<Gun> ());
         }
 
     }

@@ -27,6 +27,13 @@ public class UnityADS : MonoBehaviour , IUnityAdsListener{
         Advertisement.Initialize(gameId , true);
     }
 
+    void OnDestroy()
+    {
+        // The ad service keeps its listeners across scene loads; a destroyed panel must leave, or
+        // the next ad doubles the coins once more for it.
+        Advertisement.RemoveListener(this);
+    }
+
     void ShowRewardedVideo()
     {
         Advertisement.Show(myPlacementId);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using DG.Tweening;
 
-public class Quest : MonoBehaviour {
+public class Coin : MonoBehaviour {
 
     RectTransform rectTransform;
     public float moveSpeed = 50;
@@ -25,7 +25,7 @@ public class Quest : MonoBehaviour {
         transform.position -= transform.up * Time.deltaTime * moveSpeed;
     }
 
-    void OnTriggerEnter2d (Collider2D other) {
+    void OnTriggerEnter2D (Collider2D other) {
         if (other.tag == "Gun") {
             Database.instance.Money += money;
             GameObjectsPool.Recycle(gameObject);
