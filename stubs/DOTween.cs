@@ -54,7 +54,7 @@ namespace DG.Tweening
             elapsed = Math.Min(time, duration);
             foreach (KeyValuePair<float, Tween> item in inserted)
             {
-                if (elapsed >= item.Key && !item.Value.complete) item.Value.Goto(elapsed - item.Key);
+                if (elapsed >= item.Key && !item.Value.complete) item.Value.Goto(complete ? float.MaxValue : elapsed - item.Key);
             }
             if (complete && onComplete != null) onComplete();
         }
