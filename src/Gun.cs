@@ -29,8 +29,8 @@ public class Gun : MonoBehaviour
         {
             level = value;
             // The integer division steps fire rate every two levels: level 0 gives 0.8, levels 1
-            // to 2 give 0.7, levels 3 to 4 give 0.6, then RateLevel scales it down by 10% per level, with a floor
-            // of 0.3 s.
+            // to 2 give 0.7, levels 3 to 4 give 0.6, then RateLevel scales it down by 10% per
+            // level, with a floor of 0.3 s.
             ShootRate = (0.8f - (level + 1) / 2 * 0.1f) * (1 - Database.instance.RateLevel * 0.1f);
             Money = level * 2;
             if (levelText != null)

@@ -28,7 +28,6 @@ namespace UnityEngine
             if (dist <= maxDistanceDelta || dist == 0) return target;
             return current + diff * (maxDistanceDelta / dist);
         }
-        public override string ToString() { return "(" + x.ToString("0") + ", " + y.ToString("0") + ")"; }
     }
 
     public struct Vector3
@@ -136,7 +135,6 @@ namespace UnityEngine
     {
         public static float timeScale = 1;
         public static float deltaTime;
-        public static float unscaledDeltaTime;
     }
 
     public static class Screen
@@ -153,9 +151,6 @@ namespace UnityEngine
         /// <summary>Draws only in the editor's scene view, which this stand-in has not.</summary>
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute { }
 
     public class Object
     {
@@ -284,14 +279,10 @@ namespace UnityEngine
             {
                 if (c is Transform) continue;
                 Component copy = clone.AddComponent(c.GetType());
-                // As Unity's serializer does: public and [SerializeField] fields of plain values.
-                for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
+                // As Unity's serializer does: the public fields of plain values.
+                foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
                 {
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && (f.FieldType.IsValueType || f.FieldType == typeof(string)))
-                            f.SetValue(copy, f.GetValue(c));
-                    }
+                    if (f.FieldType.IsValueType || f.FieldType == typeof(string)) f.SetValue(copy, f.GetValue(c));
                 }
             }
             foreach (Transform child in transform.children) child.gameObject.Clone(clone.transform);
@@ -305,7 +296,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+        public string tag { get { return gameObject.tag; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
@@ -593,7 +584,6 @@ namespace UnityEngine
         /// <summary>Runs one frame of the given length: Start, Update, coroutines, tweens, then triggers.</summary>
         public static void Step(float seconds)
         {
-            Time.unscaledDeltaTime = seconds;
             Time.deltaTime = seconds * Time.timeScale;
             List<MonoBehaviour> live = Behaviours();
             foreach (MonoBehaviour m in live)
