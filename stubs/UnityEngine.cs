@@ -472,6 +472,8 @@ namespace UnityEngine
         internal static void Step()
         {
             List<BoxCollider2D> all = Active();
+            Vector2[] half = all.Select(Half).ToArray();
+            Vector2[] centre = all.Select(c => (Vector2)c.transform.position).ToArray();
             HashSet<long> now = new HashSet<long>();
             List<BoxCollider2D[]> entered = new List<BoxCollider2D[]>();
             for (int i = 0; i < all.Count; i++)
@@ -479,9 +481,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     BoxCollider2D a = all[i], b = all[j];
-                    Vector2 ha = Half(a), hb = Half(b);
-                    Vector3 pa = a.transform.position, pb = b.transform.position;
-                    if (Math.Abs(pa.x - pb.x) >= ha.x + hb.x || Math.Abs(pa.y - pb.y) >= ha.y + hb.y) continue;
+                    if (Math.Abs(centre[i].x - centre[j].x) >= half[i].x + half[j].x || Math.Abs(centre[i].y - centre[j].y) >= half[i].y + half[j].y) continue;
                     long key = Math.Min(a.id, b.id) * 100000000L + Math.Max(a.id, b.id);
                     now.Add(key);
                     if (!touching.Contains(key)) entered.Add(new[] { a, b });
