@@ -70,7 +70,7 @@ public class Database
         set { PlayerPrefs.SetInt("SpeedLevel", value); }
     }
     /// <summary>
-    /// 上次看广告的日子 (day of the year)
+    /// 上次看广告的日子 (days since 1 January of year 1)
     /// </summary>
     public int Day
     {

@@ -28,10 +28,10 @@ public class Gun : MonoBehaviour
         set
         {
             level = value;
-            // The integer division steps fire rate every two levels: level 0 gives 0.8, levels 1
-            // to 2 give 0.7, levels 3 to 4 give 0.6, then RateLevel scales it down by 10% per
-            // level, with a floor of 0.3 s.
-            ShootRate = (0.8f - (level + 1) / 2 * 0.1f) * (1 - Database.instance.RateLevel * 0.1f);
+            // The integer division steps fire rate every two levels: levels 0 to 1 give 0.7,
+            // levels 2 to 3 give 0.6, then RateLevel scales it down by 10% per level, with a floor
+            // of 0.3 s.
+            ShootRate = (0.8f - (level / 2 + 1) * 0.1f) * (1 - Database.instance.RateLevel * 0.1f);
             Money = level * 2;
             if (levelText != null)
             {
@@ -141,12 +141,12 @@ public class Gun : MonoBehaviour
         }
         else if (isDraging)
         {
-            // Index 0 is skipped on the assumption that it is this gun's own collider; the first
-            // connected neighbour with a free opposite side becomes the snap target.
+            // This gun's own collider is among the hits, but a dragged gun is never connected; the
+            // first connected neighbour with a free opposite side becomes the snap target.
             Collider2D[] colliders2D = Physics2D.OverlapCircleAll(transform.position, 300f, (1 << LayerMask.NameToLayer("Gun")) | (1 << LayerMask.NameToLayer("StarShip")));
             if (colliders2D.Length > 1)
             {
-                for (int i = 1; i < colliders2D.Length; i++)
+                for (int i = 0; i < colliders2D.Length; i++)
                 {
                     if (colliders2D[i].GetComponent<Gun>().isConnected)
                     {
@@ -192,11 +192,12 @@ public class Gun : MonoBehaviour
             Vector3 pos = Vector3.zero;
 
             // A loose gun is pushed away from nearby blocks, weighted by 1/(distance+1), and
-            // pulled toward the centre when it leaves the lower 70% of the screen.
+            // pulled toward the centre when it leaves the lower 70% of the screen; its own
+            // collider adds nothing, as its offset is zero.
             Collider2D[] colliders2D = Physics2D.OverlapCircleAll(transform.position, 300f, (1 << LayerMask.NameToLayer("StarShip")) | (1 << LayerMask.NameToLayer("Gun")) );
             if (colliders2D.Length > 1)
             {
-                for (int i = 1; i < colliders2D.Length; i++)
+                for (int i = 0; i < colliders2D.Length; i++)
                 {
                     float dis = Vector3.Distance(colliders2D[i].transform.position, this.transform.position);
                     pos += ((this.transform.position - colliders2D[i].transform.position).normalized * (1 / (dis + 1)));

@@ -19,7 +19,7 @@ public class Store : MonoBehaviour {
     int storeVolume;
     public int StoreVolume {
         get { return storeVolume; }
-        set { if(storeVolume <= 10) storeVolume = value; }
+        set { if(value <= 10) storeVolume = value; }
     }
 
     public static Store instance;

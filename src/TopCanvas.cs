@@ -26,6 +26,7 @@ public class TopCanvas : MonoBehaviour {
 
     public void ShowPop (string pop) {
         popText.text = pop;
+        popText.color = new Color (popText.color.r, popText.color.g, popText.color.b, 1);
         popText.DOFade (0, 3);
     }
 

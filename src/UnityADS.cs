@@ -11,13 +11,13 @@ public class UnityADS : MonoBehaviour , IUnityAdsListener{
     void Start()
     {
         myButton = GameObject.Find("TechnologyPanel").transform.Find ("ADSBtn").GetComponent<Button>();
-        // Once per day: the button is enabled only when an ad is ready and today's day-of-year is
+        // Once per day: the button is enabled only when an ad is ready and today's day number is
         // greater than the stored Day.
-        myButton.interactable = Advertisement.IsReady(myPlacementId) && System.DateTime.Now.DayOfYear > Database.instance.Day;
-        print("现在时间" + System.DateTime.Now.DayOfYear);
+        myButton.interactable = Advertisement.IsReady(myPlacementId) && (System.DateTime.Today - System.DateTime.MinValue).Days > Database.instance.Day;
+        print("现在时间" + (System.DateTime.Today - System.DateTime.MinValue).Days);
         print("上次时间" + Database.instance.Day);
-        print(System.DateTime.Now.DayOfYear > Database.instance.Day);
-        print(Advertisement.IsReady(myPlacementId) && System.DateTime.Now.DayOfYear > Database.instance.Day);
+        print((System.DateTime.Today - System.DateTime.MinValue).Days > Database.instance.Day);
+        print(Advertisement.IsReady(myPlacementId) && (System.DateTime.Today - System.DateTime.MinValue).Days > Database.instance.Day);
 
         if (myButton)
             myButton.onClick.AddListener(ShowRewardedVideo);
@@ -42,10 +42,10 @@ public class UnityADS : MonoBehaviour , IUnityAdsListener{
 
     public void OnUnityAdsReady(string placementId)
     {
-        // Readiness of any other placement turns the button off.
-        if (placementId == myPlacementId && System.DateTime.Now.DayOfYear > Database.instance.Day)
+        // Readiness of any other placement leaves the button as it is.
+        if (placementId == myPlacementId && (System.DateTime.Today - System.DateTime.MinValue).Days > Database.instance.Day)
             myButton.interactable = true;
-        else
+        else if (placementId == myPlacementId)
             myButton.interactable = false;
     }
 
@@ -55,7 +55,7 @@ public class UnityADS : MonoBehaviour , IUnityAdsListener{
         // Skipped or failed views change neither.
         if (showResult == ShowResult.Finished)
         {
-            Database.instance.Day = System.DateTime.Now.DayOfYear;
+            Database.instance.Day = (System.DateTime.Today - System.DateTime.MinValue).Days;
             Database.instance.Money *= 2;
             Debug.Log("金币*2");
             myButton.interactable = false;

@@ -100,9 +100,9 @@ public class BattleTests : Play
     }
 
     [Theory]
-    [InlineData(0, 0, "Bullet", 0.8f)]
-    [InlineData(2, 0, "DoubleBullet", 0.7f)]
-    [InlineData(4, 3, "TriBullet", 0.42f)]
+    [InlineData(0, 0, "Bullet", 0.7f)]
+    [InlineData(2, 0, "DoubleBullet", 0.6f)]
+    [InlineData(4, 3, "TriBullet", 0.35f)]
     [InlineData(9, 6, "TriBullet", 0.3f)]
     public void GunsFireTheirBulletByLevelAtARateFromLevelAndRateLevel(int level, int rateLevel, string bullet, float rate)
     {

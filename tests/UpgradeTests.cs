@@ -71,13 +71,16 @@ public class UpgradeTests : Play
     public void TheAdDoublesTheCoinsOnceADay()
     {
         PlayerPrefs.SetInt("Money", 150);
+        db.Day = 366;
         Start();
         Commands.Run("click BattleBtn");
         Engine.Step(Commands.Frame);
         Assert.True(Pressable("ADSBtn"));
+        Find("TechnologyPanel").GetComponent<UnityADS>().OnUnityAdsReady("video");
+        Assert.True(Pressable("ADSBtn"));
         Commands.Run("click ADSBtn");
         Assert.Equal(300, db.Money);
-        Assert.Equal(DateTime.Now.DayOfYear, db.Day);
+        Assert.Equal((DateTime.Today - DateTime.MinValue).Days, db.Day);
         Assert.False(Pressable("ADSBtn"));
         Commands.Run("click BattleBtn");
         Engine.Step(Commands.Frame);
@@ -100,7 +103,7 @@ public class UpgradeTests : Play
         Start();
         Assert.Equal(1, db.RangeLevel);
         Assert.Equal(1800, db.Money);
-        Assert.Equal(DateTime.Now.DayOfYear, db.Day);
+        Assert.Equal((DateTime.Today - DateTime.MinValue).Days, db.Day);
         Assert.Equal(4, Store.instance.StoreVolume);
     }
 
@@ -127,6 +130,8 @@ public class UpgradeTests : Play
         Assert.InRange(pop.color.a, 0.45f, 0.55f);
         Commands.Wait(1.6f);
         Assert.Equal(0, pop.color.a);
+        TopCanvas.instance.ShowPop("again");
+        Assert.Equal(1, pop.color.a);
     }
 
     [Fact]
