@@ -166,7 +166,7 @@ public class Enemy : MonoBehaviour
 
     private void RandomColor()
     {
-        float first = 1 - 0;
+        float first = 1;
         float second = 0.5882353f;
         float third = Random.Range(0.5882353f, 1f);
         m = this.gameObject.GetComponent<Image>();
@@ -177,13 +177,11 @@ public class Enemy : MonoBehaviour
         floats.Add(first);
         floats.Add(second);
         floats.Add(third);
-        // floats1 refers to the same list as floats, so removing from it also empties floats.
-        List<float> floats1 = floats;
         List<float> floats2 = new List<float>();
         for (int i = 0; i < 3; i++)
         {
-            floats2.Add(floats1[Random.Range(0, floats1.Count)]);
-            floats1.Remove(floats2[i]);
+            floats2.Add(floats[Random.Range(0, floats.Count)]);
+            floats.Remove(floats2[i]);
         }
 
         m.color = new Color(floats2[0], floats2[1], floats2[2]);

@@ -83,8 +83,7 @@ public class GameObjectsPool : MonoBehaviour
     /// </summary>
     public static GameObject GetGo(string name)
     {
-        var go = PoolPopGO(name);
-        return go;
+        return PoolPopGO(name);
     }
     /// <summary>
     /// 生成一个对象

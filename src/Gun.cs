@@ -178,13 +178,11 @@ public class Gun : MonoBehaviour
                 }
             }
 
+            readyToConnectShip = null;
+            if (connectChain != null)
             {
-                readyToConnectShip = null;
-                if (connectChain != null)
-                {
-                    GameObjectsPool.Recycle(connectChain);
-                    connectChain = null;
-                }
+                GameObjectsPool.Recycle(connectChain);
+                connectChain = null;
             }
         }
         else
@@ -244,8 +242,7 @@ public class Gun : MonoBehaviour
             {
                 for (int i = 0; i < gunsList.Count; i++)
                 {
-                    List<Gun> gunsList1 = new List<Gun>();
-                    gunsList1 = ConnectedGunsList(gunsList[i], gunsList1);
+                    List<Gun> gunsList1 = ConnectedGunsList(gunsList[i], new List<Gun>());
                     // Any fragment no longer linked back to the mothership is detached as a whole,
                     // so no group floats without a path to it.
                     if (!gunsList1.Contains(matrixShip))
@@ -385,15 +382,15 @@ public class Gun : MonoBehaviour
     {
         if (Level < 2)
         {
-            GameObject go = GameObjectsPool.GetGo("Bullet", this.transform.position, BattleMgr.instance.canvas);
+            GameObjectsPool.GetGo("Bullet", this.transform.position, BattleMgr.instance.canvas);
         }
         else if (Level < 4)
         {
-            GameObject go = GameObjectsPool.GetGo("DoubleBullet", this.transform.position, BattleMgr.instance.canvas);
+            GameObjectsPool.GetGo("DoubleBullet", this.transform.position, BattleMgr.instance.canvas);
         }
         else
         {
-            GameObject go = GameObjectsPool.GetGo("TriBullet", this.transform.position, BattleMgr.instance.canvas);
+            GameObjectsPool.GetGo("TriBullet", this.transform.position, BattleMgr.instance.canvas);
         }
     }
 
@@ -442,22 +439,22 @@ public class Gun : MonoBehaviour
         {
             if (magnetsList[i] == MagnetDir.left)
             {
-                GameObject go = GameObjectsPool.GetGo("Magnet", this.transform.position, Quaternion.LookRotation(this.transform.forward, Vector3.left), this.transform);
+                GameObjectsPool.GetGo("Magnet", this.transform.position, Quaternion.LookRotation(this.transform.forward, Vector3.left), this.transform);
                 isConnectedArray[0] = false;
             }
             else if (magnetsList[i] == MagnetDir.right)
             {
-                GameObject go = GameObjectsPool.GetGo("Magnet", this.transform.position, Quaternion.LookRotation(this.transform.forward, Vector3.right), this.transform);
+                GameObjectsPool.GetGo("Magnet", this.transform.position, Quaternion.LookRotation(this.transform.forward, Vector3.right), this.transform);
                 isConnectedArray[1] = false;
             }
             else if (magnetsList[i] == MagnetDir.up)
             {
-                GameObject go = GameObjectsPool.GetGo("Magnet", this.transform.position, Quaternion.LookRotation(this.transform.forward, Vector3.up), this.transform);
+                GameObjectsPool.GetGo("Magnet", this.transform.position, Quaternion.LookRotation(this.transform.forward, Vector3.up), this.transform);
                 isConnectedArray[2] = false;
             }
             else if (magnetsList[i] == MagnetDir.down)
             {
-                GameObject go = GameObjectsPool.GetGo("Magnet", this.transform.position, Quaternion.LookRotation(this.transform.forward, Vector3.down), this.transform);
+                GameObjectsPool.GetGo("Magnet", this.transform.position, Quaternion.LookRotation(this.transform.forward, Vector3.down), this.transform);
                 isConnectedArray[3] = false;
             }
         }

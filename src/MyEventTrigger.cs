@@ -44,7 +44,7 @@ public class MyEventTrigger : EventTrigger
 
         if (listener == null)
         {
-            listener = (obj.gameObject.AddComponent<MyEventTrigger>());
+            listener = obj.gameObject.AddComponent<MyEventTrigger>();
         }
         return listener;
     }
