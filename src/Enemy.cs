@@ -78,7 +78,7 @@ public class Enemy : MonoBehaviour
     private RectTransform rectTransform;
 
 
-    Image m;
+    Image image;
     Text text;
     private void OnEnable()
     {
@@ -141,10 +141,10 @@ public class Enemy : MonoBehaviour
         GameObject go = GameObjectsPool.GetGo("Particle_Star", pos);
         go.transform.localScale = this.transform.localScale * 0.7f;
 
-        float dropChange = Database.instance.LuckyLevel;
+        float dropChance = Database.instance.LuckyLevel;
         // The gun drop chance is 5% per luck level, so LuckyLevel 20 or more makes every kill drop
         // a gun.
-        if (Random.Range(0, 100) < dropChange * 5)
+        if (Random.Range(0, 100) < dropChance * 5)
         {
             GameObject obj = GameObjectsPool.GetGo("Gun", this.transform.position, BattleMgr.instance.canvas);
             BattleMgr.instance.CheakTriple(obj.GetComponent<Gun>());
@@ -169,7 +169,7 @@ public class Enemy : MonoBehaviour
         float first = 1;
         float second = 0.5882353f;
         float third = Random.Range(0.5882353f, 1f);
-        m = this.gameObject.GetComponent<Image>();
+        image = this.gameObject.GetComponent<Image>();
 
         // One channel is always 1 and another 0.5882353; the third is random between the two, and
         // the three are shuffled so the channel order varies.
@@ -177,13 +177,13 @@ public class Enemy : MonoBehaviour
         floats.Add(first);
         floats.Add(second);
         floats.Add(third);
-        List<float> floats2 = new List<float>();
+        List<float> shuffled = new List<float>();
         for (int i = 0; i < 3; i++)
         {
-            floats2.Add(floats[Random.Range(0, floats.Count)]);
-            floats.Remove(floats2[i]);
+            shuffled.Add(floats[Random.Range(0, floats.Count)]);
+            floats.Remove(shuffled[i]);
         }
 
-        m.color = new Color(floats2[0], floats2[1], floats2[2]);
+        image.color = new Color(shuffled[0], shuffled[1], shuffled[2]);
     }
 }

@@ -242,14 +242,14 @@ public class Gun : MonoBehaviour
             {
                 for (int i = 0; i < gunsList.Count; i++)
                 {
-                    List<Gun> gunsList1 = ConnectedGunsList(gunsList[i], new List<Gun>());
+                    List<Gun> fragment = ConnectedGunsList(gunsList[i], new List<Gun>());
                     // Any fragment no longer linked back to the mothership is detached as a whole,
                     // so no group floats without a path to it.
-                    if (!gunsList1.Contains(matrixShip))
+                    if (!fragment.Contains(matrixShip))
                     {
-                        for (int j = 0; j < gunsList1.Count; j++)
+                        for (int j = 0; j < fragment.Count; j++)
                         {
-                            gunsList1[j].ResetState();
+                            fragment[j].ResetState();
                         }
                     }
                 }
