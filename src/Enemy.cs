@@ -168,7 +168,7 @@ public class Enemy : MonoBehaviour
     {
         float first = 1;
         float second = 0.5882353f;
-        float third = Random.Range(0.5882353f, 1f);
+        float third = Random.Range(second, first);
         image = this.gameObject.GetComponent<Image>();
 
         // One channel is always 1 and another 0.5882353; the third is random between the two, and

@@ -153,11 +153,11 @@ public class Gun : MonoBehaviour
                         for (int j = 0; j < magnetsList.Count; j++)
                         {
                             // A magnet can only join the neighbour's opposite face, so this gun's
-                            // left side needs the neighbour's right (index 1) free, and so on.
-                            if ((magnetsList[j] == MagnetDir.left && !colliders2D[i].GetComponent<Gun>().isConnectedArray[1])
-                            || ((magnetsList[j] == MagnetDir.right && !colliders2D[i].GetComponent<Gun>().isConnectedArray[0])
-                            || (magnetsList[j] == MagnetDir.up && !colliders2D[i].GetComponent<Gun>().isConnectedArray[3])
-                            || (magnetsList[j] == MagnetDir.down && !colliders2D[i].GetComponent<Gun>().isConnectedArray[2])))
+                            // left side needs the neighbour's right free, and so on.
+                            if ((magnetsList[j] == MagnetDir.left && !colliders2D[i].GetComponent<Gun>().isConnectedArray[(int)MagnetDir.right])
+                            || ((magnetsList[j] == MagnetDir.right && !colliders2D[i].GetComponent<Gun>().isConnectedArray[(int)MagnetDir.left])
+                            || (magnetsList[j] == MagnetDir.up && !colliders2D[i].GetComponent<Gun>().isConnectedArray[(int)MagnetDir.down])
+                            || (magnetsList[j] == MagnetDir.down && !colliders2D[i].GetComponent<Gun>().isConnectedArray[(int)MagnetDir.up])))
                             {
                                 readyToConnectShip = colliders2D[i].GetComponent<Gun>();
 
@@ -335,43 +335,43 @@ public class Gun : MonoBehaviour
         }
         for (int j = 0; j < magnetsList.Count; j++)
         {
-            if ((magnetsList[j] == MagnetDir.left && !gun.isConnectedArray[1]))
+            if ((magnetsList[j] == MagnetDir.left && !gun.isConnectedArray[(int)MagnetDir.right]))
             {
                 transform.position = gun.transform.position + Vector3.right * localScale.x;
                 ConnectedGunsAndMagnets.Add(gun, MagnetDir.right);
                 gun.ConnectedGunsAndMagnets.Add(this, MagnetDir.left);
-                isConnectedArray[0] = true;
-                gun.isConnectedArray[1] = true;
+                isConnectedArray[(int)MagnetDir.left] = true;
+                gun.isConnectedArray[(int)MagnetDir.right] = true;
                 return;
             }
-            else if ((magnetsList[j] == MagnetDir.right && !gun.isConnectedArray[0]))
+            else if ((magnetsList[j] == MagnetDir.right && !gun.isConnectedArray[(int)MagnetDir.left]))
             {
                 transform.position = gun.transform.position + Vector3.left * localScale.x;
 
                 ConnectedGunsAndMagnets.Add(gun, MagnetDir.left);
                 gun.ConnectedGunsAndMagnets.Add(this, MagnetDir.right);
-                isConnectedArray[1] = true;
-                gun.isConnectedArray[0] = true;
+                isConnectedArray[(int)MagnetDir.right] = true;
+                gun.isConnectedArray[(int)MagnetDir.left] = true;
                 return;
             }
-            else if ((magnetsList[j] == MagnetDir.up && !gun.isConnectedArray[3]))
+            else if ((magnetsList[j] == MagnetDir.up && !gun.isConnectedArray[(int)MagnetDir.down]))
             {
                 transform.position = gun.transform.position + Vector3.down * localScale.x;
 
                 ConnectedGunsAndMagnets.Add(gun, MagnetDir.down);
                 gun.ConnectedGunsAndMagnets.Add(this, MagnetDir.up);
-                isConnectedArray[2] = true;
-                gun.isConnectedArray[3] = true;
+                isConnectedArray[(int)MagnetDir.up] = true;
+                gun.isConnectedArray[(int)MagnetDir.down] = true;
                 return;
             }
-            else if ((magnetsList[j] == MagnetDir.down && !gun.isConnectedArray[2]))
+            else if ((magnetsList[j] == MagnetDir.down && !gun.isConnectedArray[(int)MagnetDir.up]))
             {
                 transform.position = gun.transform.position + Vector3.up * localScale.x;
 
                 ConnectedGunsAndMagnets.Add(gun, MagnetDir.up);
                 gun.ConnectedGunsAndMagnets.Add(this, MagnetDir.down);
-                isConnectedArray[3] = true;
-                gun.isConnectedArray[2] = true;
+                isConnectedArray[(int)MagnetDir.down] = true;
+                gun.isConnectedArray[(int)MagnetDir.up] = true;
                 return;
             }
         }
@@ -440,22 +440,22 @@ public class Gun : MonoBehaviour
             if (magnetsList[i] == MagnetDir.left)
             {
                 GameObjectsPool.GetGo("Magnet", this.transform.position, Quaternion.LookRotation(this.transform.forward, Vector3.left), this.transform);
-                isConnectedArray[0] = false;
+                isConnectedArray[(int)MagnetDir.left] = false;
             }
             else if (magnetsList[i] == MagnetDir.right)
             {
                 GameObjectsPool.GetGo("Magnet", this.transform.position, Quaternion.LookRotation(this.transform.forward, Vector3.right), this.transform);
-                isConnectedArray[1] = false;
+                isConnectedArray[(int)MagnetDir.right] = false;
             }
             else if (magnetsList[i] == MagnetDir.up)
             {
                 GameObjectsPool.GetGo("Magnet", this.transform.position, Quaternion.LookRotation(this.transform.forward, Vector3.up), this.transform);
-                isConnectedArray[2] = false;
+                isConnectedArray[(int)MagnetDir.up] = false;
             }
             else if (magnetsList[i] == MagnetDir.down)
             {
                 GameObjectsPool.GetGo("Magnet", this.transform.position, Quaternion.LookRotation(this.transform.forward, Vector3.down), this.transform);
-                isConnectedArray[3] = false;
+                isConnectedArray[(int)MagnetDir.down] = false;
             }
         }
     }
